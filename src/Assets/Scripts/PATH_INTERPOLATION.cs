@@ -1,0 +1,160 @@
+using MathNet.Numerics.LinearAlgebra;
+using MathNet.Numerics.LinearAlgebra.Double;
+using UnityEngine;
+
+public class PATH_INTERPOLATION : MonoBehaviour
+{
+    public static Matrix<double> RM_Initial = DenseMatrix.OfArray(new double[0,0]);
+    public static Matrix<double> RM_Final = DenseMatrix.OfArray(new double[0,0]);
+
+    public static float A,B,C;
+    public static Vector3 P1;
+    public static float A2,B2,C2;
+    public static Vector3 P2;
+    public Vector3 PF;
+
+    private float ALPHA;
+    [Range(0, 1)]
+    public static float T;
+    public Quaternion Q;
+    public Quaternion Q1;
+    public Quaternion Q2;
+    public INVERSE_K INV_K;
+    public float J1;
+    public float J2;
+    public float J3;
+    public float J4;
+    public float J5;
+    public float J6;
+
+    void FixedUpdate()
+    {
+        if (GameObject.Find("Teach Pendant").GetComponent<TRAJECTORY_POINTS>().LI == true)
+        {
+            PATH();
+            SLERP();
+        }
+    }
+
+    void SLERP()
+    {
+        Matrix<double> R1 = INV_K.GENERATE(A, B, C);
+        Q1.w = 0.5f * Mathf.Sqrt(1 + (float)R1[0, 0] + (float)R1[1, 1] + (float)R1[2, 2]);
+        Q1.x = ((float)R1[2, 1] - (float)R1[1, 2]) / (4 * Q1.w);
+        Q1.y = ((float)R1[0, 2] - (float)R1[2, 0]) / (4 * Q1.w);
+        Q1.z = ((float)R1[1, 0] - (float)R1[0, 1]) / (4 * Q1.w);
+
+        Matrix<double> R2 = INV_K.GENERATE(A2, B2, C2);
+        Q2.w = 0.5f * Mathf.Sqrt(1 + (float)R2[0, 0] + (float)R2[1, 1] + (float)R2[2, 2]);
+        Q2.x = ((float)R2[2, 1] - (float)R2[1, 2]) / (4 * Q2.w);
+        Q2.y = ((float)R2[0, 2] - (float)R2[2, 0]) / (4 * Q2.w);
+        Q2.z = ((float)R2[1, 0] - (float)R2[0, 1]) / (4 * Q2.w);
+        
+        Q = Quaternion.Slerp(Q1, Q2, T);
+        float w = Q.w;
+        float x = Q.x;
+        float y = Q.y;
+        float z = Q.z;
+
+        Matrix<double> RF = DenseMatrix.OfArray(new double[,]{{1-2*Mathf.Pow(y,2)-2*Mathf.Pow(z,2), 2*x*y-2*z*w, 2*x*z+2*y*w},
+                                                          {2*x*y+2*z*w, 1-2*Mathf.Pow(x,2)-2*Mathf.Pow(z,2), 2*y*z-2*x*w},
+                                                          {2*x*z-2*y*w, 2*y*z+2*x*w, 1-2*Mathf.Pow(x,2)-2*Mathf.Pow(y,2)}
+                                                        });
+        Matrix<double> I = INV_K.IK(PF.x,PF.y,PF.z,RF);
+        J1 = (float)I[0,0];
+        J2 = (float)I[0,1];
+        J3 = (float)I[0,2];
+        J4 = (float)I[0,3];
+        J5 = (float)I[0,4];
+        J6 = (float)I[0,5];  
+    }
+
+    void INTERPOLATION_FOR_TRAJECTORY()
+    {
+        Matrix<double> R1 = RM_Initial;
+        Q1.w = 0.5f * Mathf.Sqrt(1 + (float)R1[0, 0] + (float)R1[1, 1] + (float)R1[2, 2]);
+        Q1.x = ((float)R1[2, 1] - (float)R1[1, 2]) / (4 * Q1.w);
+        Q1.y = ((float)R1[0, 2] - (float)R1[2, 0]) / (4 * Q1.w);
+        Q1.z = ((float)R1[1, 0] - (float)R1[0, 1]) / (4 * Q1.w);
+
+        Matrix<double> R2 = RM_Final;
+        Q2.w = 0.5f * Mathf.Sqrt(1 + (float)R2[0, 0] + (float)R2[1, 1] + (float)R2[2, 2]);
+        Q2.x = ((float)R2[2, 1] - (float)R2[1, 2]) / (4 * Q2.w);
+        Q2.y = ((float)R2[0, 2] - (float)R2[2, 0]) / (4 * Q2.w);
+        Q2.z = ((float)R2[1, 0] - (float)R2[0, 1]) / (4 * Q2.w);
+        
+        Q = Quaternion.Slerp(Q1, Q2, T);
+        float w = Q.w;
+        float x = Q.x;
+        float y = Q.y;
+        float z = Q.z;
+
+        Matrix<double> RF = DenseMatrix.OfArray(new double[,]{{1-2*Mathf.Pow(y,2)-2*Mathf.Pow(z,2), 2*x*y-2*z*w, 2*x*z+2*y*w},
+                                                          {2*x*y+2*z*w, 1-2*Mathf.Pow(x,2)-2*Mathf.Pow(z,2), 2*y*z-2*x*w},
+                                                          {2*x*z-2*y*w, 2*y*z+2*x*w, 1-2*Mathf.Pow(x,2)-2*Mathf.Pow(y,2)}
+                                                        });
+        Matrix<double> I = INV_K.IK(PF.x,PF.y,PF.z,RF);
+        J1 = (float)I[0,0];
+        J2 = (float)I[0,1];
+        J3 = (float)I[0,2];
+        J4 = (float)I[0,3];
+        J5 = (float)I[0,4];
+        J6 = (float)I[0,5];  
+    }
+
+    void PATH()
+    {
+        PF.x = Mathf.Lerp(P1.x,P2.x,T);
+        PF.y = Mathf.Lerp(P1.y,P2.y,T);
+        PF.z = Mathf.Lerp(P1.z,P2.z,T);
+    }
+
+    public Matrix<double> ROTATION_MATRIX(float[] J)
+    {
+        float J1 = J[0];
+        float J2 = J[1];
+        float J3 = J[2];
+        float J4 = J[3];
+        float J5 = J[4];
+        float J6 = J[5];
+
+        Matrix<double> A1 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(J1),-Mathf.Sin(J1),0},
+                                                           {Mathf.Sin(J1),Mathf.Cos(J1),0},
+                                                           {0,0,1}
+                                                          });
+        Matrix<double> A2 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(J2),0,Mathf.Sin(J2)},
+                                                          {0,1,0},
+                                                          {-Mathf.Sin(J2),0,Mathf.Cos(J2)}
+                                                         });
+        Matrix<double> A3 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(J3),0,Mathf.Sin(J3)}, 
+                                                          {0,1,0},
+                                                          {-Mathf.Sin(J3),0,Mathf.Cos(J3)}
+                                                         });
+
+        Matrix<double> A4 = DenseMatrix.OfArray(new double[,]{{1,0,0}, 
+                                                          {0,Mathf.Cos(J4),-Mathf.Sin(J4)},
+                                                          {0,Mathf.Sin(J4),Mathf.Cos(J4)}
+                                                         });
+
+        Matrix<double> A5 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(J5),0,Mathf.Sin(J5)},
+                                                          {0,1,0},
+                                                          {-Mathf.Sin(J5),0,Mathf.Cos(J5)}
+                                                         });
+
+        Matrix<double> A6 = DenseMatrix.OfArray(new double[,]{{1,0,0}, 
+                                                          {0,Mathf.Cos(J6),-Mathf.Sin(J6)},
+                                                          {0,Mathf.Sin(J6),Mathf.Cos(J6)}
+                                                         });
+        Matrix<double> A = A1*A2*A3*A4*A5*A6;
+        return A;
+    }
+
+    void CREATE_QUATERNION(Matrix<double> R, ref Quaternion Q)
+    {
+        Q.w = 0.5f*Mathf.Sqrt(1+(float)R[0,0]+(float)R[1,1]+(float)R[2,2]);
+        Q.x = ((float)R[2,1]-(float)R[1,2])/(4*Q.w);
+        Q.y = ((float)R[0,2]-(float)R[2,0])/(4*Q.w);
+        Q.z = ((float)R[1,0]-(float)R[0,1])/(4*Q.w);
+    }
+
+}

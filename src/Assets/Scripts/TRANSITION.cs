@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TRANSITION : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public enum GripperOn
+{
+    WithoutGripper = 0,
+    WithGripper = 1
+}
