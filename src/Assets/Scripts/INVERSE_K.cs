@@ -423,7 +423,7 @@ public class INVERSE_K : MonoBehaviour
             }
             else if (FORWARD_K.HF > J6 && FORWARD_K.HF > -360f)
             {
-                FORWARD.CORRECTION(FORWARD_K.HF, 360f, ref S6, "Dec");
+                FORWARD.CORRECTION(FORWARD_K.HF, -360f, ref S6, "Dec");
                 HAND_FLANGE.transform.Rotate(Vector3.right * S6);
                 FORWARD_K.HF = FORWARD_K.HF - S6;
             }

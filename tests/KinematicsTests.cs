@@ -1,0 +1,91 @@
+using MathNet.Numerics.LinearAlgebra;
+using UnityEngine;
+using Xunit;
+
+public class KinematicsTests : Sim
+{
+    [Fact]
+    public void JointJogTurnsTheJointBySpeedAndShowsThePose()
+    {
+        Do("set Controller OnOffComponents.Motion.value 1", "frames 1", "hold X 100");
+        Assert.Equal(6.75f, FORWARD_K.S, 3); // 100 frames of 15% x 2.25 x 0.02 / 10
+        Assert.Contains("J1 : 6.75 deg", Get<VarValues>(CONTROLLER).JointValues.text);
+        Assert.Contains("Y : 39.963 mm", Get<VarValues>(CONTROLLER).CoordValues.text);
+
+        Do("set Controller SpeedControl.Position.value 30", "frames 1", "hold Z 100");
+        Assert.Equal(-6.75f, FORWARD_K.S, 3);
+    }
+
+    [Fact]
+    public void JointJogStopsAtTheLimit()
+    {
+        Do("frames 1", "set Controller OnOffComponents.Motion.value 1", "set Controller SpeedControl.Position.value 100", "frames 1", "hold W 200");
+        Assert.Equal(70f, FORWARD_K.E);
+        Do("hold Q 400");
+        Assert.Equal(-90f, FORWARD_K.E);
+    }
+
+    [Fact]
+    public void PoseAtHomeAndInverseKinematicsGivesTheJointsBack()
+    {
+        Do("frames 1");
+        var fk = Get<FORWARD_K>(ROBOT);
+        Assert.Equal(new[] { 340f, 0f, 575f, 0f, 0f, 0f }, new[] { fk.X, fk.Y, fk.Z, fk.A, fk.B, fk.C }, new FloatEq(0.001f));
+
+        var ik = Get<INVERSE_K>(ROBOT);
+        foreach (float[] J in new[] { new[] { 10f, 20f, 30f, 40f, 50f, 60f }, new[] { -90f, -30f, 45f, -100f, 90f, -170f }, new[] { 150f, 60f, -40f, 170f, 10f, 200f } })
+        {
+            (FORWARD_K.S, FORWARD_K.A1, FORWARD_K.E, FORWARD_K.A2, FORWARD_K.W, FORWARD_K.HF) = (J[0], J[1], J[2], J[3], J[4], J[5]);
+            Do("frames 1");
+            Matrix<double> back = ik.IK(fk.X, fk.Y, fk.Z, ik.GENERATE(fk.A, fk.B, fk.C));
+            for (int i = 0; i < 6; i++) { Assert.Equal(J[i], (float)back[0, i], 0.05f); }
+        }
+    }
+
+    [Fact]
+    public void CartesianJogMovesTheToolAlongXOnlyAndNotWhileTyping()
+    {
+        Do("set Controller OnOffComponents.Motion.value 1", "frames 2", "set Controller OnOffComponents.Motion.value 2", "frames 2", "hold W 20");
+        var fk = Get<FORWARD_K>(ROBOT);
+        Assert.Equal(new[] { 365.08f, 0f, 575f, 0f, 0f, 0f }, new[] { fk.X, fk.Y, fk.Z, fk.A, fk.B, fk.C }, new FloatEq(0.01f));
+
+        // The step taken in the last frame is done; typing takes no other
+        float target = Get<INVERSE_K>(ROBOT).X;
+        Do("set \"Teach Pendant\" TRAJECTORY_POINTS.Code.isFocused true", "hold W 20");
+        Assert.Equal(target, fk.X, 0.01f);
+        Assert.Equal(target, Get<INVERSE_K>(ROBOT).X);
+    }
+
+    [Fact]
+    public void JacobianGivesToolSpeedFromJointJogAndJointSpeedsFromCartesianJog()
+    {
+        Do("set Controller OnOffComponents.Motion.value 1", "frames 1", "hold S 10");
+        var jacobian = Get<JACOBIAN_SPEED>(ROBOT);
+        Assert.Equal(2.25f, jacobian.SJ2, 3); // 15% x 1.5 x 0.02 / 10 a frame, in deg/s
+        Assert.Equal(0f, jacobian.SJ1);
+        Assert.True(jacobian.V_TCP > 0f);
+
+        Do("set Controller OnOffComponents.Motion.value 2", "frames 2", "hold W 10");
+        Assert.Equal(66f, jacobian.SX, 3);
+        Assert.NotEqual(0f, jacobian.SJ2);
+    }
+
+    [Fact]
+    public void ControlTakesTheFlangePoseAndThePendantSettings()
+    {
+        Do("frames 1", "set Controller OnOffComponents.Motion.value 1", "set Controller SpeedControl.Position.value 60", "frames 1", "hold X A 50", "frames 1");
+        var control = Get<CONTROL_M>(ROBOT);
+        var fk = Get<FORWARD_K>(ROBOT);
+        Assert.True(control.J_MOV && !control.C_MOV);
+        Assert.Equal(60f, control.SPEED);
+        Assert.Equal(new[] { fk.X, fk.Z, -fk.Y }, new[] { control.X, control.Y, control.Z }, new FloatEq(0.01f));
+    }
+}
+
+public class FloatEq : System.Collections.Generic.IEqualityComparer<float>
+{
+    readonly float Tolerance;
+    public FloatEq(float Tolerance) { this.Tolerance = Tolerance; }
+    public bool Equals(float a, float b) => Mathf.Abs(a - b) <= Tolerance;
+    public int GetHashCode(float f) => 0;
+}
