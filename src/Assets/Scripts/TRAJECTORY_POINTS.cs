@@ -963,7 +963,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
             EXECUTION_TIME = 0;
         }
 
-        CORRECTION(ref T_CUBIC, _Time, delta_T / _Time);
+        CORRECTION(ref T_CUBIC, _Time, delta_T);
 
         float a0, a1, a2, a3;
 
@@ -997,7 +997,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
             EXECUTION_TIME = 0;
         }
 
-        CORRECTION(ref T_QUINTIC, _Time, delta_T / _Time);
+        CORRECTION(ref T_QUINTIC, _Time, delta_T);
 
         float a0, a1, a2, a3, a4, a5;
 
@@ -1035,7 +1035,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
             EXECUTION_TIME = 0;
         }
 
-        CORRECTION(ref T_TRAPEZOIDAL, _Time, delta_T / _Time);
+        CORRECTION(ref T_TRAPEZOIDAL, _Time, delta_T);
 
         float s = 0, a;
 

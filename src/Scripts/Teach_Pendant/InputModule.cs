@@ -68,6 +68,7 @@ public class InputM : MonoBehaviour
         {
             _COMMANDS.Clear();
             _POINTS.Clear();
+            END = false;
 
             // A space at the end closes the last number of the program
             if (Flag == true)
