@@ -86,6 +86,8 @@ public class InputM : MonoBehaviour
             if (Submit == false)
             {
                 Done = false;
+                _COMMANDS.Clear();
+                _POINTS.Clear();
             }
         }
     }
