@@ -8,7 +8,7 @@ public class ProgramTests : Sim
     [Fact]
     public void JointMoveRunsToThePointAndEndStopsTheProgram()
     {
-        Teach("X 100", "S W 100");
+        Teach("X 100", "S W I 100");
         Run("Mov P1\\nEnd", 80);
         Assert.False(Running);
         Assert.Equal(TRAJECTORY_POINTS.Points[1][1].ToArray(), Joints, new FloatEq(0.01f));
