@@ -132,7 +132,7 @@ namespace UnityEngine
             return m;
         }
 
-        static bool Alive(MonoBehaviour b) => b.enabled && !b.gameObject.isDestroyed && b.gameObject.activeInHierarchy;
+        static bool Alive(MonoBehaviour b) => !b.gameObject.isDestroyed && b.gameObject.activeInHierarchy;
 
         static List<MonoBehaviour> Behaviours()
         {
@@ -144,7 +144,7 @@ namespace UnityEngine
         static void Collect(GameObject go, List<MonoBehaviour> list)
         {
             if (!go.activeSelf || go.isDestroyed) { return; }
-            list.AddRange(go.components.OfType<MonoBehaviour>().Where(b => b.enabled));
+            list.AddRange(go.components.OfType<MonoBehaviour>());
             foreach (Transform child in go.transform) { Collect(child.gameObject, list); }
         }
 
