@@ -51,13 +51,12 @@ public static class Host
                 break;
             case "set":
                 object target = Member(w[1], w[2], out MemberInfo member);
-                Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
-                if (member is FieldInfo field) { field.SetValue(target, Parse(w[3], type)); }
-                else { ((PropertyInfo)member).SetValue(target, Parse(w[3], type)); }
+                if (member is FieldInfo field) { field.SetValue(target, Parse(w[3], field.FieldType)); }
+                else { ((PropertyInfo)member).SetValue(target, Parse(w[3], ((PropertyInfo)member).PropertyType)); }
                 break;
             case "print":
                 target = Member(w[1], w[2], out member);
-                Console.WriteLine(w[2] + " = " + Show(member is FieldInfo pf ? pf.GetValue(target) : ((PropertyInfo)member).GetValue(target)));
+                Console.WriteLine(w[2] + " = " + Show(Value(member, target)));
                 break;
             default:
                 Console.Error.WriteLine("Unknown line: " + Line);
@@ -93,20 +92,22 @@ public static class Host
         Member = null;
         for (int i = 0; i < names.Length; i++)
         {
-            if (i > 0) { target = Member is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)Member).GetValue(target); }
+            if (i > 0) { target = Value(Member, target); }
             const BindingFlags ALL = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
             Member = (MemberInfo)target.GetType().GetField(names[i], ALL) ?? target.GetType().GetProperty(names[i], ALL);
         }
         return target;
     }
 
+    static object Value(MemberInfo Member, object Target) => Member is FieldInfo f ? f.GetValue(Target) : ((PropertyInfo)Member).GetValue(Target);
+
     static object Parse(string Text, Type Type)
     {
-        float[] v = Text.Split(',').Select(x => float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : 0f).ToArray();
+        float V(int i) => float.Parse(Text.Split(',')[i], CultureInfo.InvariantCulture);
         if (Type == typeof(string)) { return Text.Replace("\\n", "\n"); }
         if (Type.IsEnum) { return Enum.Parse(Type, Text); }
-        if (Type == typeof(Vector3)) { return new Vector3(v[0], v[1], v[2]); }
-        if (Type == typeof(PointerEventData)) { return new PointerEventData { delta = new Vector2(v[0], v[1]) }; }
+        if (Type == typeof(Vector3)) { return new Vector3(V(0), V(1), V(2)); }
+        if (Type == typeof(PointerEventData)) { return new PointerEventData { delta = new Vector2(V(0), V(1)) }; }
         if (Type == typeof(GameObject)) { return Find(Text); }
         if (typeof(Component).IsAssignableFrom(Type)) { return Find(Text).GetComponent(Type); }
         return Convert.ChangeType(Text, Type, CultureInfo.InvariantCulture);
