@@ -158,13 +158,20 @@ public class ProgramTests : Sim
         Assert.False(Get<MenusControl>(CONTROLLER).ExecutionTime.activeSelf);
     }
 
+    // Each move runs from where the one before it ended (the start pose first) to its point number; Dly and Ovrd move no point
     [Fact]
-    public void EstimatedTimeIsLogged()
+    public void EstimatedTimeFollowsTheProgramsPointNumbers()
     {
+        float Estimate() => float.Parse(Log("click \"Teach Pendant\" TRAJECTORY_POINTS.ESTIMATED_TIME").Trim().Split('\n')[^1], CultureInfo.InvariantCulture);
+        float speed = Get<CONTROL_M>(ROBOT).SPEED * 44;
         Teach("X 100", "S W 100");
-        Run("Mov P1\\nMov P2\\nEnd", 20);
-        string log = Log("click \"Teach Pendant\" TRAJECTORY_POINTS.ESTIMATED_TIME");
-        Assert.InRange(float.Parse(log, CultureInfo.InvariantCulture), 0.5f, 1f);
+        Do("hold X 60");
+        Run("Mvs P2\\nMvs P1\\nEnd", 1);
+        Assert.Equal((Vector3.Distance(Point(0), Point(2)) + Vector3.Distance(Point(2), Point(1))) / speed, Estimate(), 0.001f);
+
+        Do("click Controller MenusControl.StopOn", "frames 2");
+        Run("Mvs P2\\nDly 500\\nOvrd 50\\nMvs P1\\nEnd", 1);
+        Assert.Equal(Vector3.Distance(Point(0), Point(2)) / speed + 0.5f + Vector3.Distance(Point(2), Point(1)) / (50 * 44), Estimate(), 0.001f);
     }
 
     [Fact]

@@ -639,6 +639,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
         float SPEED = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<CONTROL_M>().SPEED;
         float distance = 0, timed = 0;
         int GAP = 0;
+        int LAST = 0; // Point where the previous move ended (the start pose first)
         float LIS = SPEED, PPS = SPEED, CIS = SPEED;
 
         if (_COMMANDS.Count > 0)
@@ -651,16 +652,10 @@ public class TRAJECTORY_POINTS : MonoBehaviour
 
                 if (_COMMANDS[i] == "L")
                 {
-                    Vector3 p0 = new Vector3(Points[index][0][0], Points[index][0][1], Points[index][0][2]);
+                    Vector3 p0 = new Vector3(Points[_POINTS[index]][0][0], Points[_POINTS[index]][0][1], Points[_POINTS[index]][0][2]);
 
-                    if (index == 0)
-                    {
-                        AUXILIAR = new Vector3(Points[_POINTS.Count - 1][0][0], Points[_POINTS.Count - 1][0][1], Points[_POINTS.Count - 1][0][2]);
-                    }
-                    else
-                    {
-                        AUXILIAR = new Vector3(Points[index - 1][0][0], Points[index - 1][0][1], Points[index - 1][0][2]);
-                    }
+                    AUXILIAR = new Vector3(Points[LAST][0][0], Points[LAST][0][1], Points[LAST][0][2]);
+                    LAST = _POINTS[index];
                     NEXT = AUXILIAR;
 
                     distance = Vector3.Distance(NEXT, p0);
@@ -670,38 +665,21 @@ public class TRAJECTORY_POINTS : MonoBehaviour
 
                 if (_COMMANDS[i] == "P")
                 {
-                    float J1Ap0;
-                    float J2Ap0;
-                    float J3Ap0;
-                    float J4Ap0;
-                    float J5Ap0;
-                    float J6Ap0;
+                    float J1Ap0 = Points[LAST][1][0];
+                    float J2Ap0 = Points[LAST][1][1];
+                    float J3Ap0 = Points[LAST][1][2];
+                    float J4Ap0 = Points[LAST][1][3];
+                    float J5Ap0 = Points[LAST][1][4];
+                    float J6Ap0 = Points[LAST][1][5];
 
-                    float J1Tp0 = Points[index][1][0];
-                    float J2Tp0 = Points[index][1][1];
-                    float J3Tp0 = Points[index][1][2];
-                    float J4Tp0 = Points[index][1][3];
-                    float J5Tp0 = Points[index][1][4];
-                    float J6Tp0 = Points[index][1][5];
+                    float J1Tp0 = Points[_POINTS[index]][1][0];
+                    float J2Tp0 = Points[_POINTS[index]][1][1];
+                    float J3Tp0 = Points[_POINTS[index]][1][2];
+                    float J4Tp0 = Points[_POINTS[index]][1][3];
+                    float J5Tp0 = Points[_POINTS[index]][1][4];
+                    float J6Tp0 = Points[_POINTS[index]][1][5];
 
-                    if (index == 0)
-                    {
-                        J1Ap0 = Points[_POINTS.Count - 1][1][0];
-                        J2Ap0 = Points[_POINTS.Count - 1][1][1];
-                        J3Ap0 = Points[_POINTS.Count - 1][1][2];
-                        J4Ap0 = Points[_POINTS.Count - 1][1][3];
-                        J5Ap0 = Points[_POINTS.Count - 1][1][4];
-                        J6Ap0 = Points[_POINTS.Count - 1][1][5];
-                    }
-                    else
-                    {
-                        J1Ap0 = Points[index - 1][1][0];
-                        J2Ap0 = Points[index - 1][1][1];
-                        J3Ap0 = Points[index - 1][1][2];
-                        J4Ap0 = Points[index - 1][1][3];
-                        J5Ap0 = Points[index - 1][1][4];
-                        J6Ap0 = Points[index - 1][1][5];
-                    }
+                    LAST = _POINTS[index];
 
                     float[] Dif = new float[6] { 
                         Mathf.Abs(J1Tp0 - J1Ap0), 
@@ -720,42 +698,45 @@ public class TRAJECTORY_POINTS : MonoBehaviour
 
                 if (_COMMANDS[i] == "C")
                 {
-                    Vector3 p0 = new Vector3(Points[index][0][0], Points[index][0][1], Points[index][0][2]);
-                    Vector3 p1 = new Vector3(Points[index + 1][0][0], Points[index + 1][0][1], Points[index + 1][0][2]);
-                    Vector3 p2 = new Vector3(Points[index + 2][0][0], Points[index + 2][0][1], Points[index + 2][0][2]);
+                    Vector3 p0 = new Vector3(Points[_POINTS[index]][0][0], Points[_POINTS[index]][0][1], Points[_POINTS[index]][0][2]);
+                    Vector3 p1 = new Vector3(Points[_POINTS[index + 1]][0][0], Points[_POINTS[index + 1]][0][1], Points[_POINTS[index + 1]][0][2]);
+                    Vector3 p2 = new Vector3(Points[_POINTS[index + 2]][0][0], Points[_POINTS[index + 2]][0][1], Points[_POINTS[index + 2]][0][2]);
 
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
                     timed = timed + distance / (CIS * 4.4f); ;
 
+                    LAST = _POINTS[index];
                     GAP = GAP + 2;
                 }
 
                 if (_COMMANDS[i] == "CR1")
                 {
-                    Vector3 p0 = new Vector3(Points[index][0][0], Points[index][0][1], Points[index][0][2]);
-                    Vector3 p1 = new Vector3(Points[index + 1][0][0], Points[index + 1][0][1], Points[index + 1][0][2]);
-                    Vector3 p2 = new Vector3(Points[index + 2][0][0], Points[index + 2][0][1], Points[index + 2][0][2]);
+                    Vector3 p0 = new Vector3(Points[_POINTS[index]][0][0], Points[_POINTS[index]][0][1], Points[_POINTS[index]][0][2]);
+                    Vector3 p1 = new Vector3(Points[_POINTS[index + 1]][0][0], Points[_POINTS[index + 1]][0][1], Points[_POINTS[index + 1]][0][2]);
+                    Vector3 p2 = new Vector3(Points[_POINTS[index + 2]][0][0], Points[_POINTS[index + 2]][0][1], Points[_POINTS[index + 2]][0][2]);
 
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
                     timed = timed + distance / (CIS * 4.4f); ;
 
+                    LAST = _POINTS[index + 2];
                     GAP = GAP + 2;
                 }
                 if (_COMMANDS[i] == "CR2")
                 {
-                    Vector3 p0 = new Vector3(Points[index][0][0], Points[index][0][1], Points[index][0][2]);
-                    Vector3 p1 = new Vector3(Points[index + 1][0][0], Points[index + 1][0][1], Points[index + 1][0][2]);
-                    Vector3 p2 = new Vector3(Points[index + 2][0][0], Points[index + 2][0][1], Points[index + 2][0][2]);
+                    Vector3 p0 = new Vector3(Points[_POINTS[index]][0][0], Points[_POINTS[index]][0][1], Points[_POINTS[index]][0][2]);
+                    Vector3 p1 = new Vector3(Points[_POINTS[index + 1]][0][0], Points[_POINTS[index + 1]][0][1], Points[_POINTS[index + 1]][0][2]);
+                    Vector3 p2 = new Vector3(Points[_POINTS[index + 2]][0][0], Points[_POINTS[index + 2]][0][1], Points[_POINTS[index + 2]][0][2]);
 
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
                     timed = timed + distance / (CIS * 4.4f); ;
 
+                    LAST = _POINTS[index + 1];
                     GAP = GAP + 2;
                 }
 
