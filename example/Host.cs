@@ -15,7 +15,7 @@ using UnityEngine.UI;
 //   frames N                           run N frames
 //   click OBJECT Script.Method [ARG]   a button's click, a click on an object, a trigger (ARG: a value, or an object's name)
 //   set OBJECT Script.Member VALUE     a dropdown, the slider, an input field's text (\n for a new line), an Inspector field
-//   print OBJECT Script.Member         a value; an object prints the texts shown in it
+//   print OBJECT Script.Member         a value; an object prints the texts shown in it, each after its name
 public static class Host
 {
     public static void Run(string Line)
@@ -120,7 +120,7 @@ public static class Host
             case null: return "null";
             case string s: return s;
             case float f: return f.ToString("0.###", CultureInfo.InvariantCulture);
-            case GameObject g: return string.Concat(Texts(g).Select(t => "\n  " + t.transform.parent.name + ": " + t.text));
+            case GameObject g: return string.Concat(Texts(g).Select(t => "\n  " + (t.name == "Text" ? t.transform.parent.name : t.name) + ": " + t.text));
             case IEnumerable e: return "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]";
             default: return Value.ToString();
         }

@@ -92,6 +92,9 @@ public static class RobotScene
         menus.InfoText = Make("InfoText", menus.InfoDisplay.transform, true, typeof(Text)).GetComponent<Text>();
         menus.ExitInfoButton = Make("ExitInfoButton", menus.InfoDisplay.transform, false);
         Inspector(menus, UI);
+        // The execution time and path length readouts are shown in their panels
+        foreach (Text Readout in new[] { onOff.ExecutionTime, onOff.FirstExecutionTime, onOff.FinalExecutionTime }) { Readout.transform.SetParent(menus.ExecutionTime.transform); }
+        foreach (Text Readout in new[] { onOff.ExecutionPathLength, onOff.FirstExecutionPathLength, onOff.FinalExecutionPathLength }) { Readout.transform.SetParent(menus.PathExecutionLength.transform); }
         foreach (GameObject Closed in new[] { menus.TeachPendant, menus.StopButton, menus.ResetButton, menus.ExecutionTime, menus.PathExecutionLength,
             menus.ArduinoOff, menus.AskArduinoOn, menus.AskArduinoOff, menus.VROff, menus.AskVROn, menus.AskVROff, menus.CoordTag, menus.CoordValues })
         {

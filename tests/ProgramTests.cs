@@ -154,8 +154,8 @@ public class ProgramTests : Sim
         Assert.Equal("        00:00:00", readouts.FirstExecutionTime.text);
         Assert.Equal("        00.0000", readouts.FirstExecutionPathLength.text);
         Assert.Equal(0f, TRAJECTORY_POINTS.FirstExecutionTime);
-        Do("click Controller MenusControl.HideExecutionTime");
-        Assert.False(Get<MenusControl>(CONTROLLER).ExecutionTime.activeSelf);
+        Do("click Controller MenusControl.HideExecutionTime", "click Controller MenusControl.HidePathExecutionLength");
+        Assert.False(readouts.FirstExecutionTime.gameObject.activeInHierarchy || readouts.FirstExecutionPathLength.gameObject.activeInHierarchy);
     }
 
     // Each move runs from where the one before it ended (the start pose first) to its point number; Dly and Ovrd move no point
