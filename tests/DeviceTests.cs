@@ -40,13 +40,17 @@ public class DeviceTests : Sim
         {
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(folder, "COM3")); i++) { Thread.Sleep(100); }
             Environment.CurrentDirectory = folder;
-            Do("set Controller OnOffComponents.Motion.value 1", "frames 1", "set Controller SpeedControl.Position.value 100",
+            string log = Log("set Controller OnOffComponents.Motion.value 1", "frames 1", "set Controller SpeedControl.Position.value 100",
                 "click Controller MenusControl.StartArduinoConnection", "click Controller MenusControl.StartArduinoConnectionWarningAccepted", "frames 1",
                 "hold X 100", "hold A 50",
-                "click ArduinoOff ArduinoComm.EndArduinoConnection", "click Controller MenusControl.EndArduinoConnectionWarningAccepted", "hold X 50");
-            Thread.Sleep(300);
-            Assert.Equal(new string('a', 45) + new string('B', 15), File.ReadAllText(Path.Combine(folder, "received.txt")));
+                "click ArduinoOff ArduinoComm.EndArduinoConnection", "hold X 50", "click Controller MenusControl.EndArduinoConnectionWarningAccepted");
             Assert.False(Get<MenusControl>(CONTROLLER).ArduinoOff.activeSelf);
+
+            // On again: the button pair opens the port once more; J1 catches up in a step
+            log += Log("click ArduinoOff ArduinoComm.StartArduinoConnection", "click Controller MenusControl.StartArduinoConnectionWarningAccepted", "frames 1", "hold A 50");
+            Thread.Sleep(300);
+            Assert.Equal(new string('a', 45) + new string('B', 15) + "a" + new string('B', 15), File.ReadAllText(Path.Combine(folder, "received.txt")));
+            Assert.DoesNotContain("Exception", log);
         }
         finally
         {

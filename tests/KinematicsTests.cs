@@ -65,6 +65,12 @@ public class KinematicsTests : Sim
         Assert.Equal(0f, jacobian.SJ1);
         Assert.True(jacobian.V_TCP > 0f);
 
+        // The tool moves as J x joint speeds says (mm/rad x deg), and J1 turns it about the base's z axis
+        Vector3 before = Tool;
+        Do("hold X S W 1");
+        Assert.Equal(0f, Vector3.Distance((Tool - before) * 180f / Mathf.PI, new Vector3(jacobian.SX, jacobian.SY, jacobian.SZ)), 0.5f);
+        Assert.Equal(jacobian.SJ1, jacobian.SWz, 3);
+
         Do("set Controller OnOffComponents.Motion.value 2", "frames 2", "hold W 10");
         Assert.Equal(66f, jacobian.SX, 3);
         Assert.NotEqual(0f, jacobian.SJ2);
@@ -79,6 +85,11 @@ public class KinematicsTests : Sim
         Assert.True(control.J_MOV && !control.C_MOV);
         Assert.Equal(60f, control.SPEED);
         Assert.Equal(new[] { fk.X, fk.Z, -fk.Y }, new[] { control.X, control.Y, control.Z }, new FloatEq(0.01f));
+        Quaternion flange = Host.Find("RV-2F_HAND_FLANGE:1").transform.rotation, angles = Quaternion.Euler(control.A, control.B, control.C);
+        foreach (Vector3 axis in new[] { Vector3.right, Vector3.up })
+        {
+            Assert.Equal(0f, Vector3.Distance(flange * axis, angles * axis), 3);
+        }
     }
 }
 

@@ -37,6 +37,7 @@ public class MotionTests : Sim
         var curve = Get<S_CURVE>("S Curve");
         Do("frames 100");
         Assert.Equal(100f, curve.V, 2);
+        Assert.Equal(1.75f, curve.dt4, 3); // (300 - 2 x 62.5 of speeding up) / 100, as planned
         Do("frames 300");
         Assert.Equal(300f, curve.TG, 0);
         Assert.Equal(0f, curve.V);

@@ -27,6 +27,18 @@ public class ProgramTests : Sim
     }
 
     [Fact]
+    public void LinearMoveRunsWithTheHandTurnedHalfWay()
+    {
+        // J6 at 180 deg: P1's orientation is a half turn from the base's, so its rotation matrix has a trace of -1
+        Do("set Controller OnOffComponents.Motion.value 1", "frames 1", "set Controller SpeedControl.Position.value 100", "hold K 30", "hold I 125");
+        Do("click \"Teach Pendant\" TRAJECTORY_POINTS.AddPoint", "hold X 20", "click \"Teach Pendant\" TRAJECTORY_POINTS.AddPoint");
+        Run("Mvs P1\\nEnd", 10);
+        Assert.True(Running);
+        Do("frames 60");
+        Assert.Equal(0f, Vector3.Distance(Point(1), Tool), 0.1f);
+    }
+
+    [Fact]
     public void CircularMoveEndsOnTheArcsLastPoint()
     {
         Teach("S 200", "X 200", "W 200");

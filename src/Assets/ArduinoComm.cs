@@ -15,12 +15,12 @@ public class ArduinoComm : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        sp.Open();
+        StartArduinoConnection();
     }
 
     private void FixedUpdate()
     {        
-        ArduinoServoControl();
+        if (Connection) { ArduinoServoControl(); } // No writes once the port is closed
     }
 
     void ArduinoServoControl()

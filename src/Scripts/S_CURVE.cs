@@ -65,7 +65,7 @@ public class S_CURVE : MonoBehaviour
 
         //Distances (virgin times)
         d1 = (1f/6f) * Jmax * Mathf.Pow(dt1, 3);
-        d2 = (v1 * dt2) + (0.5f * Amax * Mathf.Pow(dt2, 2));
+        d2 = (0.5f * Jmax * Mathf.Pow(dt1, 2) * dt2) + (0.5f * Amax * Mathf.Pow(dt2, 2)); // v1 at the end of phase one
         d3 = (Vmax * dt1) - ((1f / 6f) * Jmax * Mathf.Pow(dt1, 3));
 
         d5 = d3;

@@ -77,6 +77,18 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 
+        // The angles Euler takes back (deg, 0 to 360)
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float m12 = 2 * (y * z - w * x), m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
+                float m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
+                var a = new Vector3(Mathf.Atan2(-m12, Mathf.Sqrt(m10 * m10 + m11 * m11)), Mathf.Atan2(m02, m22), Mathf.Atan2(m10, m11)) / Mathf.Deg2Rad;
+                return new Vector3((a.x + 360) % 360, (a.y + 360) % 360, (a.z + 360) % 360);
+            }
+        }
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);

@@ -23,9 +23,9 @@ public class CONTROL_M : MonoBehaviour
         X = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().position.x * 1000;
         Y = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().position.y * 1000;
         Z = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().position.z * 1000;
-        A = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.x;
-        B = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.y;
-        C = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.z;
+        A = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.eulerAngles.x;
+        B = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.eulerAngles.y;
+        C = GameObject.Find("RV-2F_HAND_FLANGE:1").GetComponent<Transform>().rotation.eulerAngles.z;
 
         CheckScene();
     }

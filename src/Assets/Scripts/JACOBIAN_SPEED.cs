@@ -70,11 +70,11 @@ public class JACOBIAN_SPEED : MonoBehaviour
         Matrix<double> R0_1 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(sn),0,-Mathf.Sin(sn)},
                                                             {Mathf.Sin(sn),0,Mathf.Cos(sn)},
                                                             {0,-1,0}});
-        Matrix<double> R1_2 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(a1n),-Mathf.Sin(a1n),0},
-                                                             {Mathf.Sin(a1n),Mathf.Cos(a1n),0},
+        Matrix<double> R1_2 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(a1n-Mathf.PI/2),-Mathf.Sin(a1n-Mathf.PI/2),0},
+                                                             {Mathf.Sin(a1n-Mathf.PI/2),Mathf.Cos(a1n-Mathf.PI/2),0},
                                                              {0,0,1}});
-        Matrix<double> R2_3 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(en),0,Mathf.Sin(en)},
-                                                             {Mathf.Sin(en),0,-Mathf.Cos(en)},
+        Matrix<double> R2_3 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(en+Mathf.PI),0,Mathf.Sin(en+Mathf.PI)},
+                                                             {Mathf.Sin(en+Mathf.PI),0,-Mathf.Cos(en+Mathf.PI)},
                                                              {0,1,0}});
         Matrix<double> R3_4 = DenseMatrix.OfArray(new double[,]{{Mathf.Cos(a2n),0,-Mathf.Sin(a2n)},
                                                              {Mathf.Sin(a2n),0,Mathf.Cos(a2n)},
@@ -106,12 +106,12 @@ public class JACOBIAN_SPEED : MonoBehaviour
                                                                 {0},
                                                                 {1}
                                                                });
-        Matrix<double> K16 = R0_TO_6*Pn;
-        Matrix<double> K15 = R0_1*R1_2*R2_3*R3_4*R4_5*Pn;
-        Matrix<double> K14 = R0_1*R1_2*R2_3*R3_4*Pn;
-        Matrix<double> K13 = R0_1*R1_2*R2_3*Pn;
-        Matrix<double> K12 = R0_1*R1_2*Pn;
-        Matrix<double> K11 = R0_1*Pn;
+        Matrix<double> K16 = R0_1*R1_2*R2_3*R3_4*R4_5*Pn;
+        Matrix<double> K15 = R0_1*R1_2*R2_3*R3_4*Pn;
+        Matrix<double> K14 = R0_1*R1_2*R2_3*Pn;
+        Matrix<double> K13 = R0_1*R1_2*Pn;
+        Matrix<double> K12 = R0_1*Pn;
+        Matrix<double> K11 = Pn;
 
         Matrix<double> O6 = A0_TO_1*A1_TO_2*A2_TO_3*A3_TO_4*A4_TO_5*A5_TO_6;
         Matrix<double> O5 = A0_TO_1*A1_TO_2*A2_TO_3*A3_TO_4*A4_TO_5;

@@ -39,16 +39,10 @@ public class PATH_INTERPOLATION : MonoBehaviour
     void SLERP()
     {
         Matrix<double> R1 = INV_K.GENERATE(A, B, C);
-        Q1.w = 0.5f * Mathf.Sqrt(1 + (float)R1[0, 0] + (float)R1[1, 1] + (float)R1[2, 2]);
-        Q1.x = ((float)R1[2, 1] - (float)R1[1, 2]) / (4 * Q1.w);
-        Q1.y = ((float)R1[0, 2] - (float)R1[2, 0]) / (4 * Q1.w);
-        Q1.z = ((float)R1[1, 0] - (float)R1[0, 1]) / (4 * Q1.w);
+        CREATE_QUATERNION(R1, ref Q1);
 
         Matrix<double> R2 = INV_K.GENERATE(A2, B2, C2);
-        Q2.w = 0.5f * Mathf.Sqrt(1 + (float)R2[0, 0] + (float)R2[1, 1] + (float)R2[2, 2]);
-        Q2.x = ((float)R2[2, 1] - (float)R2[1, 2]) / (4 * Q2.w);
-        Q2.y = ((float)R2[0, 2] - (float)R2[2, 0]) / (4 * Q2.w);
-        Q2.z = ((float)R2[1, 0] - (float)R2[0, 1]) / (4 * Q2.w);
+        CREATE_QUATERNION(R2, ref Q2);
         
         Q = Quaternion.Slerp(Q1, Q2, T);
         float w = Q.w;
@@ -72,16 +66,10 @@ public class PATH_INTERPOLATION : MonoBehaviour
     void INTERPOLATION_FOR_TRAJECTORY()
     {
         Matrix<double> R1 = RM_Initial;
-        Q1.w = 0.5f * Mathf.Sqrt(1 + (float)R1[0, 0] + (float)R1[1, 1] + (float)R1[2, 2]);
-        Q1.x = ((float)R1[2, 1] - (float)R1[1, 2]) / (4 * Q1.w);
-        Q1.y = ((float)R1[0, 2] - (float)R1[2, 0]) / (4 * Q1.w);
-        Q1.z = ((float)R1[1, 0] - (float)R1[0, 1]) / (4 * Q1.w);
+        CREATE_QUATERNION(R1, ref Q1);
 
         Matrix<double> R2 = RM_Final;
-        Q2.w = 0.5f * Mathf.Sqrt(1 + (float)R2[0, 0] + (float)R2[1, 1] + (float)R2[2, 2]);
-        Q2.x = ((float)R2[2, 1] - (float)R2[1, 2]) / (4 * Q2.w);
-        Q2.y = ((float)R2[0, 2] - (float)R2[2, 0]) / (4 * Q2.w);
-        Q2.z = ((float)R2[1, 0] - (float)R2[0, 1]) / (4 * Q2.w);
+        CREATE_QUATERNION(R2, ref Q2);
         
         Q = Quaternion.Slerp(Q1, Q2, T);
         float w = Q.w;
@@ -151,10 +139,36 @@ public class PATH_INTERPOLATION : MonoBehaviour
 
     void CREATE_QUATERNION(Matrix<double> R, ref Quaternion Q)
     {
-        Q.w = 0.5f*Mathf.Sqrt(1+(float)R[0,0]+(float)R[1,1]+(float)R[2,2]);
-        Q.x = ((float)R[2,1]-(float)R[1,2])/(4*Q.w);
-        Q.y = ((float)R[0,2]-(float)R[2,0])/(4*Q.w);
-        Q.z = ((float)R[1,0]-(float)R[0,1])/(4*Q.w);
+        // From the largest of w, x, y and z, so that a turn of about 180 deg divides by no zero
+        float TR = (float)R[0,0]+(float)R[1,1]+(float)R[2,2];
+        if (TR > 0)
+        {
+            Q.w = 0.5f*Mathf.Sqrt(1+TR);
+            Q.x = ((float)R[2,1]-(float)R[1,2])/(4*Q.w);
+            Q.y = ((float)R[0,2]-(float)R[2,0])/(4*Q.w);
+            Q.z = ((float)R[1,0]-(float)R[0,1])/(4*Q.w);
+        }
+        else if (R[0,0] >= R[1,1] && R[0,0] >= R[2,2])
+        {
+            Q.x = 0.5f*Mathf.Sqrt(1+(float)R[0,0]-(float)R[1,1]-(float)R[2,2]);
+            Q.w = ((float)R[2,1]-(float)R[1,2])/(4*Q.x);
+            Q.y = ((float)R[0,1]+(float)R[1,0])/(4*Q.x);
+            Q.z = ((float)R[0,2]+(float)R[2,0])/(4*Q.x);
+        }
+        else if (R[1,1] >= R[2,2])
+        {
+            Q.y = 0.5f*Mathf.Sqrt(1-(float)R[0,0]+(float)R[1,1]-(float)R[2,2]);
+            Q.w = ((float)R[0,2]-(float)R[2,0])/(4*Q.y);
+            Q.x = ((float)R[0,1]+(float)R[1,0])/(4*Q.y);
+            Q.z = ((float)R[1,2]+(float)R[2,1])/(4*Q.y);
+        }
+        else
+        {
+            Q.z = 0.5f*Mathf.Sqrt(1-(float)R[0,0]-(float)R[1,1]+(float)R[2,2]);
+            Q.w = ((float)R[1,0]-(float)R[0,1])/(4*Q.z);
+            Q.x = ((float)R[0,2]+(float)R[2,0])/(4*Q.z);
+            Q.y = ((float)R[1,2]+(float)R[2,1])/(4*Q.z);
+        }
     }
 
 }

@@ -813,7 +813,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
         dt7 = dt1; // Time factor of the S-Curve for Zone 7
 
         d1 = (1f / 6f) * Jmax * Mathf.Pow(dt1, 3); // Distance factor of the S-Curve for Zone 1
-        d2 = v1 * dt2 + 0.5f * Amax * Mathf.Pow(dt2, 2); // Distance factor of the S-Curve for Zone 2
+        d2 = 0.5f * Jmax * Mathf.Pow(dt1, 2) * dt2 + 0.5f * Amax * Mathf.Pow(dt2, 2); // Distance factor of the S-Curve for Zone 2, from the speed at the end of Zone 1
         d3 = Vmax * dt1 - (1f / 6f) * Jmax * Mathf.Pow(dt1, 3); // Distance factor of the S-Curve for Zone 3
         d5 = d3; // Distance factor of the S-Curve for Zone 5
         d6 = d2; // Distance factor of the S-Curve for Zone 6
