@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO.Ports;
-using System;
 
 public class ArduinoComm : MonoBehaviour
 {
@@ -25,12 +24,12 @@ public class ArduinoComm : MonoBehaviour
 
     void ArduinoServoControl()
     {
-        Joints[0] = Convert.ToSingle(Mathf.Round(FORWARD_K.S) + 240);
-        Joints[1] = Convert.ToSingle(Mathf.Round(FORWARD_K.A1) + 120);
-        Joints[2] = Convert.ToSingle(Mathf.Round(FORWARD_K.E) + 90);
-        Joints[3] = Convert.ToSingle(Mathf.Round(FORWARD_K.A2) + 200);
-        Joints[4] = Convert.ToSingle(Mathf.Round(FORWARD_K.W) + 210);
-        Joints[5] = Convert.ToSingle(Mathf.Round(FORWARD_K.HF) + 360);
+        Joints[0] = Mathf.Round(FORWARD_K.S) + 240;
+        Joints[1] = Mathf.Round(FORWARD_K.A1) + 120;
+        Joints[2] = Mathf.Round(FORWARD_K.E) + 90;
+        Joints[3] = Mathf.Round(FORWARD_K.A2) + 200;
+        Joints[4] = Mathf.Round(FORWARD_K.W) + 210;
+        Joints[5] = Mathf.Round(FORWARD_K.HF) + 360;
 
 
         // S Axis

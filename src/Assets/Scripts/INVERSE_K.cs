@@ -551,12 +551,12 @@ public class INVERSE_K : MonoBehaviour
     {
         float k = 1 / Time.fixedDeltaTime;
 
-        float J1 = Mathf.Abs((float)(PreJoints[0] - Joints[0]) * k); // Speed in Joint 1
-        float J2 = Mathf.Abs((float)(PreJoints[1] - Joints[1]) * k); // Speed in Joint 2
-        float J3 = Mathf.Abs((float)(PreJoints[2] - Joints[2]) * k); // Speed in Joint 3
-        float J4 = Mathf.Abs((float)(PreJoints[3] - Joints[3]) * k); // Speed in Joint 4
-        float J5 = Mathf.Abs((float)(PreJoints[4] - Joints[4]) * k); // Speed in Joint 5
-        float J6 = Mathf.Abs((float)(PreJoints[5] - Joints[5]) * k); // Speed in Joint 6
+        float J1 = Mathf.Abs((PreJoints[0] - Joints[0]) * k); // Speed in Joint 1
+        float J2 = Mathf.Abs((PreJoints[1] - Joints[1]) * k); // Speed in Joint 2
+        float J3 = Mathf.Abs((PreJoints[2] - Joints[2]) * k); // Speed in Joint 3
+        float J4 = Mathf.Abs((PreJoints[3] - Joints[3]) * k); // Speed in Joint 4
+        float J5 = Mathf.Abs((PreJoints[4] - Joints[4]) * k); // Speed in Joint 5
+        float J6 = Mathf.Abs((PreJoints[5] - Joints[5]) * k); // Speed in Joint 6
 
         if(J1 >= 225f) { ErrorSpeedMessage("J1"); SpeedLimitReached = true; }
         else if (J2 >= 150f) { ErrorSpeedMessage("J2"); SpeedLimitReached = true; }

@@ -742,7 +742,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
 
                 if (_COMMANDS[i] == "W")
                 {
-                    timed = timed + (float)_POINTS[index] / 1000f;
+                    timed = timed + _POINTS[index] / 1000f;
                     Debug.Log("DONE 2");
                 }
                 if (_COMMANDS[i] == "GSpeed")
@@ -1285,11 +1285,11 @@ public class TRAJECTORY_POINTS : MonoBehaviour
         }
         else if (JS && MotionType == "Joint") // Speed must be setted to a joint motion unit again
         {
-            Speed = JSpeed / (float)1;
+            Speed = JSpeed;
         }
         else if (GS) // Speed must be setted
         {
-            Speed = GSpeed / (float)1;
+            Speed = GSpeed;
         }
     }
 

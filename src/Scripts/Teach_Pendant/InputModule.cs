@@ -303,7 +303,7 @@ public class InputM : MonoBehaviour
         }
         else
         {
-            int IntString = System.Int32.Parse(CurrentString);
+            int IntString = int.Parse(CurrentString);
             _POINTS.Add(IntString);
             Case = false;
             Position = 0;
@@ -354,7 +354,7 @@ public class InputM : MonoBehaviour
         if (_input[i + 1] == 'P')
         {
             digit1 = DigitSize(ref c1String, i + 2);
-            int IntString = System.Int32.Parse(c1String);
+            int IntString = int.Parse(c1String);
             _POINTS.Add(IntString);
         }
 
@@ -363,7 +363,7 @@ public class InputM : MonoBehaviour
             if (_input[i + 2 + digit1] == ' ')
             {
                 digit2 = DigitSize(ref c1String, i + 4 + digit1);
-                int IntString = System.Int32.Parse(c1String);
+                int IntString = int.Parse(c1String);
                 _POINTS.Add(IntString);
             }
         }
@@ -373,7 +373,7 @@ public class InputM : MonoBehaviour
             if (_input[i + 4 + digit1 + digit2] == ' ')
             {
                 DigitSize(ref c1String, i + 6 + digit1 + digit2);
-                int IntString = System.Int32.Parse(c1String);
+                int IntString = int.Parse(c1String);
                 _POINTS.Add(IntString);
             }
         }
