@@ -133,8 +133,7 @@ public class MenusControl : MonoBehaviour
         {
             var FileName = Path.GetFileNameWithoutExtension(file);
             TRAJECTORY_POINTS.FileNames.Add(FileName);
-            Vector3 Pos = Container.transform.position;
-            GameObject SavedEntry = Instantiate(FileSaved, new Vector3(Pos.x, Pos.y, Pos.z), Quaternion.identity, Container.transform);
+            GameObject SavedEntry = Instantiate(FileSaved, Container.transform.position, Quaternion.identity, Container.transform);
             SavedEntry.GetComponentInChildren<Text>().text = FileName;
         }
     }

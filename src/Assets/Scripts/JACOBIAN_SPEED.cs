@@ -127,19 +127,12 @@ public class JACOBIAN_SPEED : MonoBehaviour
         Vector3 N5 = new Vector3((float)O5[0,3],(float)O5[1,3],(float)O5[2,3]);
         Vector3 N6 = new Vector3((float)O6[0,3],(float)O6[1,3],(float)O6[2,3]);
         
-        Vector3 DN6 = N6;
-        Vector3 DN5 = N5;
-        Vector3 DN4 = N4;
-        Vector3 DN3 = N3;
-        Vector3 DN2 = N2;
-        Vector3 DN1 = N1;
-        
-        Vector3 PX6 = Vector3.Cross(new Vector3((float)K16[0,0],(float)K16[1,0],(float)K16[2,0]),DN6-DN5);
-        Vector3 PX5 = Vector3.Cross(new Vector3((float)K15[0,0],(float)K15[1,0],(float)K15[2,0]),DN6-DN4);
-        Vector3 PX4 = Vector3.Cross(new Vector3((float)K14[0,0],(float)K14[1,0],(float)K14[2,0]),DN6-DN3);
-        Vector3 PX3 = Vector3.Cross(new Vector3((float)K13[0,0],(float)K13[1,0],(float)K13[2,0]),DN6-DN2);
-        Vector3 PX2 = Vector3.Cross(new Vector3((float)K12[0,0],(float)K12[1,0],(float)K12[2,0]),DN6-DN1);
-        Vector3 PX1 = Vector3.Cross(new Vector3((float)K11[0,0],(float)K11[1,0],(float)K11[2,0]),DN6);
+        Vector3 PX6 = Vector3.Cross(new Vector3((float)K16[0,0],(float)K16[1,0],(float)K16[2,0]),N6-N5);
+        Vector3 PX5 = Vector3.Cross(new Vector3((float)K15[0,0],(float)K15[1,0],(float)K15[2,0]),N6-N4);
+        Vector3 PX4 = Vector3.Cross(new Vector3((float)K14[0,0],(float)K14[1,0],(float)K14[2,0]),N6-N3);
+        Vector3 PX3 = Vector3.Cross(new Vector3((float)K13[0,0],(float)K13[1,0],(float)K13[2,0]),N6-N2);
+        Vector3 PX2 = Vector3.Cross(new Vector3((float)K12[0,0],(float)K12[1,0],(float)K12[2,0]),N6-N1);
+        Vector3 PX1 = Vector3.Cross(new Vector3((float)K11[0,0],(float)K11[1,0],(float)K11[2,0]),N6);
         
         Vector3 PW6 = new Vector3((float)K16[0,0],(float)K16[1,0],(float)K16[2,0]);
         Vector3 PW5 = new Vector3((float)K15[0,0],(float)K15[1,0],(float)K15[2,0]);

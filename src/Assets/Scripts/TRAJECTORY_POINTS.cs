@@ -134,9 +134,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
     {
         /////////// PATH LENGTH ///////////
         var FowardK = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<FORWARD_K>();
-        Vector3 AuxiliarPos = new Vector3(FowardK.X, FowardK.Y, FowardK.Z);
-
-        EndEffectorPosition = AuxiliarPos;
+        EndEffectorPosition = new Vector3(FowardK.X, FowardK.Y, FowardK.Z);
 
         /////////// SPEED ///////////
         float SPEED = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<CONTROL_M>().SPEED; // Speed is obtained here
@@ -1375,9 +1373,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
 
             FileNames.Add(fileName);
 
-            Vector3 Container1 = Container.transform.position;
-
-            Instantiate(FileSaved, new Vector3(Container1.x, Container1.y, Container1.z), Quaternion.identity, Container.transform).GetComponentInChildren<Text>().text = fileName;
+            Instantiate(FileSaved, Container.transform.position, Quaternion.identity, Container.transform).GetComponentInChildren<Text>().text = fileName;
 
             FileSaved.GetComponentInChildren<Text>().text = fileName;
         }

@@ -69,8 +69,7 @@ public class SoundManager : MonoBehaviour
 
             // Changes in image to display emergency or external release
 
-            RectTransform EBB = EmergencyButton.rectTransform;
-            EBB.position += new Vector3(0, -8, 0);
+            EmergencyButton.rectTransform.position += new Vector3(0, -8, 0);
 
             BlockEB = true;
 
@@ -87,8 +86,7 @@ public class SoundManager : MonoBehaviour
 
             // Changes in image to display emergency or external release
 
-            RectTransform EBB = EmergencyButton.rectTransform;
-            EBB.position += new Vector3(0, 8, 0);
+            EmergencyButton.rectTransform.position += new Vector3(0, 8, 0);
 
             BlockEB = false;
         }
