@@ -42,7 +42,6 @@ public class INVERSE_K : MonoBehaviour
 
     // START AND FIXED UPDATE
 
-    // FirstMethod
     void Start()
     {
         for(int i = 0; i <= 5; i++)
@@ -58,7 +57,6 @@ public class INVERSE_K : MonoBehaviour
         C = 0f;
     }
 
-    // Second Method
     void FixedUpdate()
     {
         C_MOV = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<CONTROL_M>().C_MOV;

@@ -703,7 +703,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
-                    timed = timed + distance / (CIS * 4.4f); ;
+                    timed = timed + distance / (CIS * 4.4f);
 
                     LAST = _POINTS[index];
                     GAP = GAP + 2;
@@ -718,7 +718,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
-                    timed = timed + distance / (CIS * 4.4f); ;
+                    timed = timed + distance / (CIS * 4.4f);
 
                     LAST = _POINTS[index + 2];
                     GAP = GAP + 2;
@@ -732,7 +732,7 @@ public class TRAJECTORY_POINTS : MonoBehaviour
                     distance = CirclePath(p0, p1, p2);
 
                     SetSpeed(ref CIS, MotionType: "Linear");
-                    timed = timed + distance / (CIS * 4.4f); ;
+                    timed = timed + distance / (CIS * 4.4f);
 
                     LAST = _POINTS[index + 1];
                     GAP = GAP + 2;
@@ -781,9 +781,9 @@ public class TRAJECTORY_POINTS : MonoBehaviour
         Vector3 a9 = Vector3.Normalize(P - Center);
         Vector3.Cross(n, a9);
         a9 = Vector3.Normalize(a9);
-        float alpha = Mathf.Acos(Vector3.Dot(a9, Vector3.Normalize(P2 - Center)) / (Vector3.Magnitude(a9) * Vector3.Magnitude(Vector3.Normalize(P2 - Center)))) * 180 / 3.14159265f;
+        float alpha = Mathf.Acos(Vector3.Dot(a9, Vector3.Normalize(P2 - Center)) / (Vector3.Magnitude(a9) * Vector3.Magnitude(Vector3.Normalize(P2 - Center)))) * 180 / Mathf.PI;
 
-        return a * alpha * 3.14159265f / 180;
+        return a * alpha * Mathf.PI / 180;
     }
 
     /////////// SPEED PROFILE FUNCTION  ///////////

@@ -106,7 +106,7 @@ public class SoundManager : MonoBehaviour
 
             MenuCommandsPErrorJoint.ActiveInfoDisplay();
             MenuCommandsPErrorJoint.InfoText.text = ("Joint " + JointCheckCollision() + " can cause a collision if keeps rotating in the same direction." + "\n" +
-                LinkCheck() + " can collide with " + LinkCheck2() + "." + "\n"); ;
+                LinkCheck() + " can collide with " + LinkCheck2() + "." + "\n");
 
             // To avoid repetition of comands
             InfoInDisplay = true;
@@ -117,7 +117,7 @@ public class SoundManager : MonoBehaviour
             {
 
                 MenuCommandsPErrorJoint.InfoText.text = ("Joint " + JointCheckCollision() + " can cause a collision if keeps rotating in the same direction." + "\n" +
-                    LinkCheck() + " can collide with " + LinkCheck2() + "." + "\n"); ;
+                    LinkCheck() + " can collide with " + LinkCheck2() + "." + "\n");
                 // To avoid repetition of comands
                 InfoInDisplay = true;
             }
