@@ -778,10 +778,10 @@ public class TRAJECTORY_POINTS : MonoBehaviour
         float a3 = Mathf.Pow(Vector3.Magnitude(P - P1), 2) * Vector3.Dot(P2 - P, P2 - P1) / (2 * Mathf.Pow(Vector3.Magnitude(Vector3.Cross(P - P1, P1 - P2)), 2));
         Vector3 Center = a1 * P + a2 * P1 + a3 * P2;
 
-        Vector3 a9 = Vector3.Normalize(P - Center);
-        Vector3.Cross(n, a9);
-        a9 = Vector3.Normalize(a9);
-        float alpha = Mathf.Acos(Vector3.Dot(a9, Vector3.Normalize(P2 - Center)) / (Vector3.Magnitude(a9) * Vector3.Magnitude(Vector3.Normalize(P2 - Center)))) * 180 / Mathf.PI;
+        Vector3 Radial = Vector3.Normalize(P - Center);
+        Vector3.Cross(n, Radial);
+        Radial = Vector3.Normalize(Radial);
+        float alpha = Mathf.Acos(Vector3.Dot(Radial, Vector3.Normalize(P2 - Center)) / (Vector3.Magnitude(Radial) * Vector3.Magnitude(Vector3.Normalize(P2 - Center)))) * 180 / Mathf.PI;
 
         return a * alpha * Mathf.PI / 180;
     }
