@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -51,6 +52,13 @@ public class DeviceTests : Sim
             Thread.Sleep(300);
             Assert.Equal(new string('a', 45) + new string('B', 15) + "a" + new string('B', 15), File.ReadAllText(Path.Combine(folder, "received.txt")));
             Assert.DoesNotContain("Exception", log);
+
+            // A reset reloads the scene and lets the port go
+            string pty = File.ResolveLinkTarget(Path.Combine(folder, "COM3"), true).FullName;
+            int Open() => new DirectoryInfo("/proc/self/fd").GetFileSystemInfos().Count(f => f.LinkTarget == pty);
+            Assert.Equal(1, Open());
+            Do("click Controller MenusControl.Reset");
+            Assert.Equal(0, Open());
         }
         finally
         {

@@ -42,6 +42,22 @@ public class KinematicsTests : Sim
         }
     }
 
+    // Tool pointing down: a wrist on the base plane's diagonal turns J1 to 45 deg, one on the base axis keeps J1;
+    // the wrist straight (J5 = 0) keeps J4 and turns J6 back by it
+    [Fact]
+    public void InverseKinematicsOnTheDiagonalTheBaseAxisAndTheStraightWrist()
+    {
+        Do("frames 1");
+        var ik = Get<INVERSE_K>(ROBOT);
+        Matrix<double> down = ik.GENERATE(0f, 90f, 0f);
+        Assert.Equal(45f, (float)ik.IK(300f, 300f, 400f, down)[0, 0], 3);
+
+        (FORWARD_K.S, FORWARD_K.A2) = (10f, 20f);
+        Assert.Equal(10f, (float)ik.IK(70f * (float)down[0, 0], 0f, 400f, down)[0, 0], 3); // the wrist at x = y = 0
+        Matrix<double> home = ik.IK(340f, 0f, 575f, ik.GENERATE(0f, 0f, 0f));
+        Assert.Equal(new[] { 0f, 20f, 0f, -20f }, new[] { (float)home[0, 4], (float)home[0, 3], (float)home[0, 0], (float)home[0, 5] }, new FloatEq(0.001f));
+    }
+
     [Fact]
     public void CartesianJogMovesTheToolAlongXOnlyAndNotWhileTyping()
     {
@@ -65,15 +81,24 @@ public class KinematicsTests : Sim
         Assert.Equal(0f, jacobian.SJ1);
         Assert.True(jacobian.V_TCP > 0f);
 
-        // The tool moves as J x joint speeds says (mm/rad x deg), and J1 turns it about the base's z axis
+        // The tool moves as J x joint speeds says (mm/s from deg/s), and J1 turns it about the base's z axis
         Vector3 before = Tool;
         Do("hold X S W 1");
-        Assert.Equal(0f, Vector3.Distance((Tool - before) * 180f / Mathf.PI, new Vector3(jacobian.SX, jacobian.SY, jacobian.SZ)), 0.5f);
+        Assert.Equal(0f, Vector3.Distance((Tool - before) / 0.02f, new Vector3(jacobian.SX, jacobian.SY, jacobian.SZ)), 0.5f);
         Assert.Equal(jacobian.SJ1, jacobian.SWz, 3);
 
+        // And the joints turn as the tool's speed through J's inverse says (deg/s)
         Do("set Controller OnOffComponents.Motion.value 2", "frames 2", "hold W 10");
+        float J2 = FORWARD_K.A1;
+        Do("hold W 1");
         Assert.Equal(66f, jacobian.SX, 3);
-        Assert.NotEqual(0f, jacobian.SJ2);
+        Assert.Equal((FORWARD_K.A1 - J2) / 0.02f, jacobian.SJ2, 0.3f);
+
+        // A turn of the tool about z (deg/s), with J5 out of the wrist singularity
+        Do("set Controller OnOffComponents.Motion.value 1", "frames 2", "hold K 300", "set Controller OnOffComponents.Motion.value 2", "frames 2", "hold M 10");
+        float J1 = FORWARD_K.S;
+        Do("hold M 1");
+        Assert.Equal((FORWARD_K.S - J1) / 0.02f, jacobian.SJ1, 0.3f);
     }
 
     [Fact]

@@ -29,6 +29,11 @@ public class MotionTests : Sim
         Assert.Equal(0.5f, bezier.transform.position.y, 4);
         Do("set Bezier BEZIER.t 0.25", "frames 1");
         Assert.Equal(0.5f, bezier.transform.position.y, 4);
+
+        // From a start height: the curve runs from Vo to Vf
+        Do("set Bezier BEZIER.Vo 0.8", "frames 1");
+        Assert.Equal(0.8f + 0.15625f * 0.2f, bezier.V, 4);
+        Assert.Equal(0.8f + 0.15625f * 0.2f, bezier.transform.position.y, 4);
     }
 
     [Fact]

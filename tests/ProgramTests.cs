@@ -14,6 +14,16 @@ public class ProgramTests : Sim
         Assert.Equal(TRAJECTORY_POINTS.Points[1][1].ToArray(), Joints, new FloatEq(0.01f));
     }
 
+    // J1 and J2 both turn, J2 the farther for its speed: the move keeps to J2's, 1.5 x the speed in deg/s
+    [Fact]
+    public void JointMoveKeepsToTheSlowestMovingJointsSpeed()
+    {
+        Teach("X 30");
+        Do("hold Z 60", "hold S 100", "click \"Teach Pendant\" TRAJECTORY_POINTS.AddPoint", "set \"Teach Pendant\" TRAJECTORY_POINTS.Profile Linear");
+        Run("Mov P1\\nEnd", 8);
+        Assert.InRange(4.5f - FORWARD_K.A1, 0.5f, 1.5f * 15f * 8 * 0.02f);
+    }
+
     [Fact]
     public void LinearMoveKeepsToTheLine()
     {
@@ -87,6 +97,11 @@ public class ProgramTests : Sim
         var input = Get<InputM>(CONTROLLER);
         Assert.Equal(new[] { "P", "L", "C", "CR1", "CR2", "HO", "HC", "W", "GSpeed", "JSpeed", "LSpeed", "E" }, input._COMMANDS);
         Assert.Equal(new[] { 12, 3, 1, 2, 3, 4, 5, 6, 7, 8, 9, 1, 2, 250, 50, 40, 30 }, input._POINTS);
+
+        // A circle's last point number at the very end of the text
+        Do("click Controller MenusControl.StopOn", "frames 2");
+        Run("Mov P1\\nMvc P1 P2 P3", 1);
+        Assert.Equal(new[] { 1, 1, 2, 3 }, input._POINTS);
     }
 
     [Fact]

@@ -17,6 +17,12 @@ public class ArduinoComm : MonoBehaviour
         StartArduinoConnection();
     }
 
+    // The port is let go when the scene unloads or the app quits
+    void OnDestroy()
+    {
+        EndArduinoConnection();
+    }
+
     private void FixedUpdate()
     {        
         if (Connection) { ArduinoServoControl(); } // No writes once the port is closed

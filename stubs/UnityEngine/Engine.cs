@@ -72,7 +72,7 @@ namespace UnityEngine
         public string menuName;
     }
 
-    // The frame loop: Start once, then FixedUpdate and Update every frame; destroys and scene loads at its end
+    // The frame loop: Start once, then FixedUpdate and Update every frame; destroys and scene loads at its end (OnDestroy)
     public static class Engine
     {
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
@@ -148,8 +148,16 @@ namespace UnityEngine
             foreach (Transform child in go.transform) { Collect(child.gameObject, list); }
         }
 
+        // OnDestroy for the scripts that have started, in the object and its children
+        internal static void Destroying(GameObject go)
+        {
+            foreach (var b in go.components.OfType<MonoBehaviour>()) { if (b.started) { Send(b, "OnDestroy"); } }
+            foreach (Transform child in go.transform) { Destroying(child.gameObject); }
+        }
+
         static void Remove(GameObject go)
         {
+            Destroying(go);
             go.isDestroyed = true;
             if (go.transform.parent != null) { go.transform.parent.children.Remove(go.transform); }
             else { SceneManager.GetActiveScene().roots.Remove(go); }
@@ -190,7 +198,7 @@ namespace UnityEngine.SceneManagement
         internal static void LoadPending()
         {
             if (pending == null) { return; }
-            foreach (var go in active.roots) { go.isDestroyed = true; }
+            foreach (var go in active.roots) { Engine.Destroying(go); go.isDestroyed = true; }
             active = new Scene { name = pending, buildIndex = Array.IndexOf(scenes, pending) };
             pending = null;
             builder?.Invoke(active.name);

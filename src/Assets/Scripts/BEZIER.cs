@@ -15,7 +15,7 @@ public class BEZIER : MonoBehaviour
 
     void Update()
     {
-        V = (3*Mathf.Pow(t,2)-2*Mathf.Pow(t,3))*(Vf-Vo);
+        V = Vo + (3*Mathf.Pow(t,2)-2*Mathf.Pow(t,3))*(Vf-Vo);
         if (this.transform.position.y < V)
         {
             this.transform.Translate(new Vector3(0,V-this.transform.position.y,0));

@@ -264,13 +264,13 @@ public class INVERSE_K : MonoBehaviour
         theta3 = Mathf.PI - gamma3 - delta;
 
         // This does not necessarily mean that the initial real robot should be in (0,0,0)
-        if (xf != yf)
+        if (xf != 0 || yf != 0)
         {
             theta1 = Mathf.Atan2(yf, xf);
         }
         else
         {
-            theta1 = FORWARD_K.S;
+            theta1 = FORWARD_K.S * Mathf.Deg2Rad;
         }
 
         Matrix<double> R10 = DenseMatrix.OfArray(new double[,] {
@@ -299,7 +299,7 @@ public class INVERSE_K : MonoBehaviour
         }
         else
         {
-            theta4 = FORWARD_K.A2;
+            theta4 = FORWARD_K.A2 * Mathf.Deg2Rad;
             theta6 = Mathf.Atan2((float)R63[2, 1], (float)R63[2, 2]) - theta4;
         }
 

@@ -166,9 +166,9 @@ public class JACOBIAN_SPEED : MonoBehaviour
                                                                   {SJ6}});
             
             Matrix<double> V = J*JV;
-            SX = (float)V[0,0]*Time.deltaTime;
-            SY = (float)V[1,0]*Time.deltaTime;
-            SZ = (float)V[2,0]*Time.deltaTime;
+            SX = (float)V[0,0]*Mathf.Deg2Rad;
+            SY = (float)V[1,0]*Mathf.Deg2Rad;
+            SZ = (float)V[2,0]*Mathf.Deg2Rad;
             SWx = (float)V[3,0];
             SWy = (float)V[4,0];
             SWz = (float)V[5,0];
@@ -183,9 +183,9 @@ public class JACOBIAN_SPEED : MonoBehaviour
             SWy = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<CONTROL_M>().SPEED*INVERSE_K.FB*4.4f;
             SWz = GameObject.Find("MITSUBISHI RV-2SDB").GetComponent<CONTROL_M>().SPEED*INVERSE_K.FC*4.4f;
             V_TCP = Mathf.Sqrt(Mathf.Pow(SX,2)+Mathf.Pow(SY,2)+Mathf.Pow(SZ,2));
-            float tct = 1/Time.deltaTime;
+            float tct = 180/Mathf.PI; // From rad/s to deg/s
             Matrix<double> S = DenseMatrix.OfArray(new double[,]{{SX},{SY}
-                                                                ,{SZ},{SWx},{SWy},{SWz}});
+                                                                ,{SZ},{SWx*Mathf.PI/180},{SWy*Mathf.PI/180},{SWz*Mathf.PI/180}});
             Matrix<double> SPEED = J.PseudoInverse()*S;
             SJ1 = (float)SPEED[0,0]*tct;
             SJ2 = (float)SPEED[1,0]*tct;

@@ -1224,13 +1224,13 @@ public class TRAJECTORY_POINTS : MonoBehaviour
     {
         float[] SpeedLimit = new float [6] {1000, 1000, 1000, 1000, 1000, 1000};
         
-        if (Diff[0] != 0)
-        {
-            SpeedLimit[0] = 2.25f;
-        }
-        else if (Diff[1] != 0)
+        if (Diff[1] != 0) // The slowest moving joint sets the limit
         {
             SpeedLimit[1] = 1.5f;
+        }
+        else if (Diff[0] != 0)
+        {
+            SpeedLimit[0] = 2.25f;
         }
         else if (Diff[2] != 0)
         {

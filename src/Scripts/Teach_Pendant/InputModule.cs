@@ -324,7 +324,7 @@ public class InputM : MonoBehaviour
 
         for (int j = 0; j < 3; j++)
         {
-            if (_input[i + j] != ' ' && _input[i + j] != '\n' && stop == false)
+            if (stop == false && _input[i + j] != ' ' && _input[i + j] != '\n')
             {
                 {
                     CurrentString += _input[i + j].ToString();
