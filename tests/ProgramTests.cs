@@ -24,6 +24,16 @@ public class ProgramTests : Sim
         Assert.InRange(4.5f - FORWARD_K.A1, 0.5f, 1.5f * 15f * 8 * 0.02f);
     }
 
+    // At 1 % a move of J1 alone takes 3 s (2.25 deg/s)
+    [Fact]
+    public void JointMoveAtOnePercentKeepsToItsJointsSpeed()
+    {
+        Teach("X 100", "X 100");
+        Do("set \"Teach Pendant\" TRAJECTORY_POINTS.Profile Linear");
+        Run("Ovrd 1\\nMov P1\\nEnd", 100);
+        Assert.True(Running);
+    }
+
     [Fact]
     public void LinearMoveKeepsToTheLine()
     {

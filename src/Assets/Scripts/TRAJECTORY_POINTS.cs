@@ -1249,23 +1249,23 @@ public class TRAJECTORY_POINTS : MonoBehaviour
             SpeedLimit[5] = 7.2f;
         }
 
-        if (SpeedLimit[5] * Speed <= SpeedLimit[1])
+        if (SpeedLimit[5] * Speed < SpeedLimit[1])
         {
             return SpeedLimit[5];
         }
-        else if (SpeedLimit[4] * Speed <= SpeedLimit[1])
+        else if (SpeedLimit[4] * Speed < SpeedLimit[1])
         {
             return SpeedLimit[4];
         }
-        else if (SpeedLimit[3] * Speed <= SpeedLimit[1])
+        else if (SpeedLimit[3] * Speed < SpeedLimit[1])
         {
             return SpeedLimit[3];
         }
-        else if (SpeedLimit[2] * Speed <= SpeedLimit[1])
+        else if (SpeedLimit[2] * Speed < SpeedLimit[1])
         {
             return SpeedLimit[2];
         }
-        else if (SpeedLimit[0] * Speed <= SpeedLimit[1])
+        else if (SpeedLimit[0] * Speed < SpeedLimit[1])
         {
             return SpeedLimit[0];
         }
