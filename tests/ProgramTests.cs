@@ -14,23 +14,18 @@ public class ProgramTests : Sim
         Assert.Equal(TRAJECTORY_POINTS.Points[1][1].ToArray(), Joints, new FloatEq(0.01f));
     }
 
-    // J1 and J2 both turn, J2 the farther for its speed: the move keeps to J2's, 1.5 x the speed in deg/s
+    // A joint move keeps to its slowest moving joint's speed (x the speed in deg/s): J2's 1.5 when J1 and J2 turn, J2 the
+    // farther for its speed; J1's 2.25 when it turns alone, at 1 % too
     [Fact]
     public void JointMoveKeepsToTheSlowestMovingJointsSpeed()
     {
-        Teach("X 30");
-        Do("hold Z 60", "hold S 100", "click \"Teach Pendant\" TRAJECTORY_POINTS.AddPoint", "set \"Teach Pendant\" TRAJECTORY_POINTS.Profile Linear");
+        Teach("X 30", "Z 60", "S 100");
+        Do("set \"Teach Pendant\" TRAJECTORY_POINTS.Profile Linear");
         Run("Mov P1\\nEnd", 8);
         Assert.InRange(4.5f - FORWARD_K.A1, 0.5f, 1.5f * 15f * 8 * 0.02f);
-    }
 
-    // At 1 % a move of J1 alone takes 3 s (2.25 deg/s)
-    [Fact]
-    public void JointMoveAtOnePercentKeepsToItsJointsSpeed()
-    {
-        Teach("X 100", "X 100");
-        Do("set \"Teach Pendant\" TRAJECTORY_POINTS.Profile Linear");
-        Run("Ovrd 1\\nMov P1\\nEnd", 100);
+        Do("frames 40");
+        Run("Ovrd 1\\nMov P2\\nEnd", 60); // 4.05 deg in 1.8 s
         Assert.True(Running);
     }
 
